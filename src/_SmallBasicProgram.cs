@@ -152,7 +152,6 @@ internal sealed class _SmallBasicProgram {
         }
     }
     internal static void createbullet() {
-        bulletexists = ((Primitive)("True"));
         GraphicsWindow.BrushColor = ((Primitive)("Gray"));
         GraphicsWindow.PenColor = ((Primitive)("Gray"));
         bullet = Shapes.AddRectangle(bullet_width, bullet_height);
@@ -160,6 +159,8 @@ internal sealed class _SmallBasicProgram {
         bulletx = (playerbarrelx - bullet_width);
         bullety = (((playerbarrely + (player_barrel_height / ((Primitive)(2)))) - (bullet_height / ((Primitive)(2)))));
         Shapes.Move(bullet, bulletx, bullety);
+        // Set last, so the main loop never moves a bullet whose name and position are not yet set.
+        bulletexists = ((Primitive)("True"));
     }
     internal static void movebullet() {
         newbulletx = (bulletx - bullet_speed);
@@ -169,9 +170,9 @@ internal sealed class _SmallBasicProgram {
             bulletx = newbulletx;
             Shapes.Move(bullet, bulletx, bullety);
         } else {
-            bulletexists = ((Primitive)("False"));
             Shapes.Remove(bullet);
             missedshots = (missedshots + ((Primitive)(1)));
+            bulletexists = ((Primitive)("False"));
         }
     }
     /// <summary>
