@@ -14,7 +14,7 @@ internal sealed class _SmallBasicProgram {
     private static Primitive bullet_height;
     private static Primitive bullet_width;
     private static Primitive bullet_speed;
-    private static Primitive wndow_padding;
+    private static Primitive window_padding;
     private static Primitive currstep;
     private static Primitive gamewon;
     private static Primitive playermoving;
@@ -67,7 +67,7 @@ internal sealed class _SmallBasicProgram {
         bullet_width = ((Primitive)(10));
         // 3 * 1.5 gives 4.5 pixels per frame, so the bullet is faster than the balloon.
         bullet_speed = (balloon_speed * ((Primitive)(1.5M)));
-        wndow_padding = ((Primitive)(10));
+        window_padding = ((Primitive)(10));
         // Starting at the threshold makes the first animateballoon call pick a direction at once,
         // so balloondeltay is set before it is first added.
         currstep = frames_till_ball_changes_dir;
@@ -101,11 +101,11 @@ internal sealed class _SmallBasicProgram {
         GraphicsWindow.BrushColor = ((Primitive)("YellowGreen"));
         GraphicsWindow.PenColor = ((Primitive)("LimeGreen"));
         balloon = Shapes.AddEllipse(balloon_diameter, balloon_diameter);
-        balloonx = wndow_padding;
+        balloonx = window_padding;
         // GetRandomNumber(gh - 20) returns 1 to gh - 20. Adding the padding and subtracting the
         // radius (15) places the centre inside the padded band. The top edge can start above the
         // padding, in which case the first frame steers the balloon downward.
-        balloony = ((Math.GetRandomNumber((gh - (wndow_padding * ((Primitive)(2))))) + wndow_padding) - (balloon_diameter / ((Primitive)(2))));
+        balloony = ((Math.GetRandomNumber((gh - (window_padding * ((Primitive)(2))))) + window_padding) - (balloon_diameter / ((Primitive)(2))));
         Shapes.Move(balloon, balloonx, balloony);
     }
     internal static void createplayer() {
@@ -113,7 +113,7 @@ internal sealed class _SmallBasicProgram {
         GraphicsWindow.PenColor = ((Primitive)("Black"));
         playerbody = Shapes.AddRectangle(player_width, player_height);
         playerbarrel = Shapes.AddRectangle(player_barrel_width, player_barrel_height);
-        playerbodyx = ((gw - wndow_padding) - player_width);
+        playerbodyx = ((gw - window_padding) - player_width);
         // The barrel sits directly left of the body, toward the balloon.
         playerbarrelx = (playerbodyx - player_barrel_width);
         playerbodyy = ((gh / ((Primitive)(2))) - (player_height / ((Primitive)(2))));
@@ -127,7 +127,7 @@ internal sealed class _SmallBasicProgram {
         newplayerbodyy = (playerbodyy + (playerdirection * player_speed));
         // Both bounds are strict. A step that would reach the padding is dropped entirely, so the
         // player stops slightly short of the edge rather than being clamped to it.
-        if (Primitive.ConvertToBoolean(Primitive.op_And((newplayerbodyy > wndow_padding), ((newplayerbodyy + player_height) < (gh - wndow_padding))))) {
+        if (Primitive.ConvertToBoolean(Primitive.op_And((newplayerbodyy > window_padding), ((newplayerbodyy + player_height) < (gh - window_padding))))) {
             playerbodyy = newplayerbodyy;
             playerbarrely = ((playerbodyy + (player_height / ((Primitive)(2)))) - (player_barrel_height / ((Primitive)(2))));
             Shapes.Move(playerbody, playerbodyx, playerbodyy);
@@ -166,7 +166,7 @@ internal sealed class _SmallBasicProgram {
         newbulletx = (bulletx - bullet_speed);
         // Reaching the left padding without a hit removes the bullet and counts one missed shot,
         // which frees shoot() to fire again.
-        if (Primitive.ConvertToBoolean((newbulletx > wndow_padding))) {
+        if (Primitive.ConvertToBoolean((newbulletx > window_padding))) {
             bulletx = newbulletx;
             Shapes.Move(bullet, bulletx, bullety);
         } else {
@@ -232,10 +232,10 @@ internal sealed class _SmallBasicProgram {
         gh = GraphicsWindow.Height;
         // These edge overrides replace the random pick, so a balloon at or past a bound always
         // turns back inward.
-        if (Primitive.ConvertToBoolean((balloony <= wndow_padding))) {
+        if (Primitive.ConvertToBoolean((balloony <= window_padding))) {
             balloondirection = ((Primitive)(1));
         }
-        if (Primitive.ConvertToBoolean((balloony >= ((gh - wndow_padding) - balloon_diameter)))) {
+        if (Primitive.ConvertToBoolean((balloony >= ((gh - window_padding) - balloon_diameter)))) {
             balloondirection = -1;
         }
         balloondeltay = (balloondirection * balloon_speed);
@@ -252,7 +252,7 @@ internal sealed class _SmallBasicProgram {
         currstep = (currstep + ((Primitive)(1)));
         // Direction is re-chosen every 300 frames, or whenever the balloon touches the top or
         // bottom bound. Touching a bound also resets the countdown.
-        if (Primitive.ConvertToBoolean(Primitive.op_Or(Primitive.op_Or((currstep >= frames_till_ball_changes_dir), (balloony <= wndow_padding)), (balloony >= (((gh - wndow_padding) - balloon_diameter)))))) {
+        if (Primitive.ConvertToBoolean(Primitive.op_Or(Primitive.op_Or((currstep >= frames_till_ball_changes_dir), (balloony <= window_padding)), (balloony >= (((gh - window_padding) - balloon_diameter)))))) {
             changeydirection();
             currstep = ((Primitive)(0));
         }
