@@ -157,7 +157,7 @@ internal sealed class _SmallBasicProgram {
         bullet = Shapes.AddRectangle(bullet_width, bullet_height);
         // The bullet spawns just left of the barrel, vertically centred on it.
         bulletx = (playerbarrelx - bullet_width);
-        bullety = (((playerbarrely + (player_barrel_height / ((Primitive)(2)))) - (bullet_height / ((Primitive)(2)))));
+        bullety = ((playerbarrely + (player_barrel_height / ((Primitive)(2)))) - (bullet_height / ((Primitive)(2))));
         Shapes.Move(bullet, bulletx, bullety);
         // Set last, so the main loop never moves a bullet whose name and position are not yet set.
         bulletexists = ((Primitive)("True"));
@@ -199,7 +199,7 @@ internal sealed class _SmallBasicProgram {
                 // Otherwise the nearest point is a bullet corner. Compare its squared distance to
                 // radius squared (225). For example, offsets of 17 and 17 give 12² + 12² = 288,
                 // which is a miss.
-                cornerdistancesq = ((Math.Power((centrepointdistancex - (bullet_width / ((Primitive)(2)))), ((Primitive)(2))) + Math.Power((centrepointdistancey - (bullet_height / ((Primitive)(2)))), ((Primitive)(2)))));
+                cornerdistancesq = (Math.Power((centrepointdistancex - (bullet_width / ((Primitive)(2)))), ((Primitive)(2))) + Math.Power((centrepointdistancey - (bullet_height / ((Primitive)(2)))), ((Primitive)(2))));
                 if (Primitive.ConvertToBoolean((cornerdistancesq <= Math.Power((balloon_diameter / ((Primitive)(2))), ((Primitive)(2)))))) {
                     gamewon = ((Primitive)("True"));
                 }
@@ -218,7 +218,7 @@ internal sealed class _SmallBasicProgram {
         millisecondsperframe = (((Primitive)(1000)) / fps);
         // Subtracts the time the last frame's work took. A slow frame gives a delay of zero or
         // less and runs without waiting.
-        delay = (millisecondsperframe - ((Clock.ElapsedMilliseconds - start)));
+        delay = (millisecondsperframe - (Clock.ElapsedMilliseconds - start));
         if (Primitive.ConvertToBoolean((delay > ((Primitive)(0))))) {
             Program.Delay(delay);
         }
@@ -252,7 +252,7 @@ internal sealed class _SmallBasicProgram {
         currstep = (currstep + ((Primitive)(1)));
         // Direction is re-chosen every 300 frames, or whenever the balloon touches the top or
         // bottom bound. Touching a bound also resets the countdown.
-        if (Primitive.ConvertToBoolean(Primitive.op_Or(Primitive.op_Or((currstep >= frames_till_ball_changes_dir), (balloony <= window_padding)), (balloony >= (((gh - window_padding) - balloon_diameter)))))) {
+        if (Primitive.ConvertToBoolean(Primitive.op_Or(Primitive.op_Or((currstep >= frames_till_ball_changes_dir), (balloony <= window_padding)), (balloony >= ((gh - window_padding) - balloon_diameter))))) {
             changeydirection();
             currstep = ((Primitive)(0));
         }
