@@ -227,8 +227,8 @@ internal sealed class _SmallBasicProgram {
     }
     internal static void changeydirection() {
         getrandballoondirection();
-        // Height is re-read here, though animateballoon still compares against the gh read at
-        // startup.
+        // Height is re-read here, so these bounds and those of later frames follow a resized
+        // window.
         gh = GraphicsWindow.Height;
         // These edge overrides replace the random pick, so a balloon at or past a bound always
         // turns back inward.
